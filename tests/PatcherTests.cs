@@ -82,6 +82,7 @@ namespace Patcher.Tests
             Assert.Single(closeForms(() => click(form, "browseButton")));
             Assert.Equal(path, form.Controls["pathTextBox"].Text);
         }
+
         [Fact]
         public void ApplyIPSWritesRecordsAtTheirOffsetsPlusTheHeader()
         {
