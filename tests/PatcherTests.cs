@@ -90,10 +90,11 @@ namespace Patcher.Tests
             var ips = Encoding.ASCII.GetBytes("PATCH").Concat(new byte[] { 0, 0, 0x10, 0, 2, 0xAA, 0xBB, 0, 0, 0x20, 0, 0, 0, 3, 0xCC })
                 .Concat(Encoding.ASCII.GetBytes("EOF")).ToArray();
 
+            var form = new patcherForm();
+            typeof(patcherForm).GetField("ips", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, ips);
+
             foreach (var header in new[] { 0, 512 })
             {
-                var form = new patcherForm();
-                typeof(patcherForm).GetField("ips", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, ips);
                 var expected = new byte[header == 0 ? 64 : 4194816];
                 File.WriteAllBytes("rom.sfc", expected);
                 call(form, "calcMD5", "rom.sfc");
