@@ -30,10 +30,7 @@ namespace Patcher
                     // plus 512) is taken to carry a 512-byte copier header. Hashing skips that
                     // header, so headered and plain images hash alike.
                     stream.Position = header = stream.Length == 4194816 ? 512 : 0;
-                    var bytes = MD5.Create().ComputeHash(stream);
-
-                    var md5 = BitConverter.ToString(bytes);
-                    return md5;
+                    return BitConverter.ToString(MD5.Create().ComputeHash(stream));
                 }
                 else
                     return string.Empty;
