@@ -117,13 +117,13 @@ namespace Patcher
 
         private void browseButton_Click(object sender, EventArgs e)
         {
-            var OpenFileDialog = new OpenFileDialog();
-            OpenFileDialog.Filter = "Seiken Densetsu 3 (J) ROM (*.sfc; *.smc; *.swc)|*.sfc;*.smc;*.swc|Alle Dateien (*.*)|*.*";
-            OpenFileDialog.InitialDirectory = Directory.GetCurrentDirectory();
+            var openFileDialog = new OpenFileDialog();
+            openFileDialog.Filter = "Seiken Densetsu 3 (J) ROM (*.sfc; *.smc; *.swc)|*.sfc;*.smc;*.swc|Alle Dateien (*.*)|*.*";
+            openFileDialog.InitialDirectory = Directory.GetCurrentDirectory();
             
-            if (OpenFileDialog.ShowDialog() == DialogResult.OK)
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
-                pathTextBox.Text = OpenFileDialog.FileName;
+                pathTextBox.Text = openFileDialog.FileName;
                 startButton.Focus();
             }
         }
