@@ -105,8 +105,8 @@ namespace Patcher
             {
                 if (calcMD5("README.TXT") == "D2-F1-14-17-AC-9F-EC-6B-FE-98-BD-99-0C-36-57-4D")
                 {
-                    using (readmeForm readmeForm = new readmeForm())
-                        readmeForm.ShowDialog();
+                    using (var readme = new readmeForm())
+                        readme.ShowDialog();
                 }
                 else
                     MessageBox.Show("Die Informationsdatei „README.TXT“ ist defekt.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Error);
